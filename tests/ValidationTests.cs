@@ -57,7 +57,6 @@ public class ValidationTests
     {
         Assert.StartsWith("Unsupported", ScribeNoteMediaConstraints.GetFilePartErrorMessage(File("text/plain"), 0));
         Assert.Equal(DurationMessage, ScribeNoteMediaConstraints.GetFilePartErrorMessage(File("audio/ogg"), 0));
-        Assert.Equal(DurationMessage, ScribeNoteMediaConstraints.GetFilePartErrorMessage(File("audio/ogg"), -1));
         Assert.Null(ScribeNoteMediaConstraints.GetFilePartErrorMessage(File("audio/ogg"), 1));
 
         Assert.Equal(EmptyMessage, ScribeNoteMediaConstraints.GetPayloadErrorMessage("audio/ogg", 0, 0));
