@@ -143,21 +143,27 @@ public class JobTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
-    public async Task CallRecordsAreFilteredAndPagedForAnonymousCallers()
+    public async Task CallRecordsAreFilteredAndPagedForTheCallersTenantOnly()
     {
         var request = new GetThreeCXCallRecordsRequest
         {
             TenantCode = "acme", DateFrom = new DateTime(2026, 1, 1), DateTo = new DateTime(2026, 1, 31), AgentNumber = "200", PageNumber = 2, PageSize = 1
         };
-        var response = await Client(signedIn: false).PostAsJsonAsync("api/storage/3cx/call-records", request);
+        var response = await Client().PostAsJsonAsync("api/storage/3cx/call-records", request);
         var page = await response.Content.ReadFromJsonAsync<GetThreeCXCallRecordsResponse>();
 
         Assert.Equal(2, page!.TotalCount);
         Assert.Equal(102, Assert.Single(page.Records).Id);
 
-        var noBody = await Client(signedIn: false).PostAsync("api/storage/3cx/call-records", new StringContent("", null, "application/json"));
+        var noBody = await Client().PostAsync("api/storage/3cx/call-records", new StringContent("", null, "application/json"));
         var firstPage = await noBody.Content.ReadFromJsonAsync<GetThreeCXCallRecordsResponse>();
-        Assert.Equal((1, 20), (firstPage!.PageNumber, firstPage.PageSize));
+        Assert.Equal((1, 20, 4), (firstPage!.PageNumber, firstPage.PageSize, firstPage.TotalCount));
+
+        var anonymous = await Client(signedIn: false).PostAsJsonAsync("api/storage/3cx/call-records", request);
+        Assert.Equal(HttpStatusCode.Unauthorized, anonymous.StatusCode);
+
+        var otherTenant = await Client().PostAsJsonAsync("api/storage/3cx/call-records", new GetThreeCXCallRecordsRequest { TenantCode = "other" });
+        Assert.Equal(HttpStatusCode.Forbidden, otherTenant.StatusCode);
     }
 
     [Fact]

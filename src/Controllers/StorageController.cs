@@ -134,7 +134,7 @@ public class StorageController : ApiController
 	}
 
 	[HttpPost]
-	[AllowAnonymous]
+	[Authorize]
 	[Route("3cx/call-records")]
 	[ProducesResponseType(typeof(GetThreeCXCallRecordsResponse), 200)]
 	[ProducesResponseType(400)]
@@ -142,6 +142,12 @@ public class StorageController : ApiController
 	{
 		try
 		{
+			// A caller reads only its own tenant's calls
+			if (!string.IsNullOrEmpty(request?.TenantCode) && request.TenantCode != _requestData.TenantCode)
+			{
+				return Forbid();
+			}
+
 			// Get service instance
 			var storageService = await _storageServiceDiscovery.GetServiceAsync(cancellationToken).ConfigureAwait(false);
 			if (storageService == null)
@@ -149,8 +155,9 @@ public class StorageController : ApiController
 				return FormatResponse(new ServiceNotAvaliableResponse(nameof(IStorageService)), nameof(GetThreeCXCallRecordsAsync));
 			}
 
-			// Query the service, using an empty request when none was sent
-			var response = await storageService.GetThreeCXCallRecordsAsync(request ?? new GetThreeCXCallRecordsRequest()).ConfigureAwait(false);
+			// Query the service, using an empty request, for the caller's tenant, when none was sent
+			var callContext = ApiController.ConfigureCallContext(_requestData, cancellationToken);
+			var response = await storageService.GetThreeCXCallRecordsAsync(request ?? new GetThreeCXCallRecordsRequest(), callContext).ConfigureAwait(false);
 			
 			return Ok(response);
 		}
