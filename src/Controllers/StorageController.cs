@@ -155,7 +155,7 @@ public class StorageController : ApiController
 				return FormatResponse(new ServiceNotAvaliableResponse(nameof(IStorageService)), nameof(GetThreeCXCallRecordsAsync));
 			}
 
-			// Query the service, using an empty request, for the caller's tenant, when none was sent
+			// Query the service, using an empty request when none was sent
 			var callContext = ApiController.ConfigureCallContext(_requestData, cancellationToken);
 			var response = await storageService.GetThreeCXCallRecordsAsync(request ?? new GetThreeCXCallRecordsRequest(), callContext).ConfigureAwait(false);
 			
