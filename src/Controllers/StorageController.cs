@@ -16,9 +16,9 @@ public class StorageController : ApiController
 	private readonly IDiscoverableService<IStorageService> _storageServiceDiscovery;
 	private readonly IRequestData _requestData;
 
-	public StorageController(IDiscoverableService<IStorageService> templateServiceServiceDiscovery, ILogger<StorageController> logger, IRequestData requestData) : base(logger)
+	public StorageController(IDiscoverableService<IStorageService> storageServiceDiscovery, ILogger<StorageController> logger, IRequestData requestData) : base(logger)
 	{
-		_storageServiceDiscovery = templateServiceServiceDiscovery;
+		_storageServiceDiscovery = storageServiceDiscovery;
 		_requestData = requestData;
 	}
 
