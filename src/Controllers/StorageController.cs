@@ -111,7 +111,7 @@ public class StorageController : ApiController
 		var audioBytes = Array.Empty<byte>();
 		if (request.Audio is { Length: > 0 } uploadedFile)
 		{
-			using var memory = new MemoryStream((int)request.Audio!.Length);
+			using var memory = new MemoryStream((int)uploadedFile.Length);
 			await uploadedFile.CopyToAsync(memory, cancellationToken).ConfigureAwait(false);
 			audioBytes = memory.ToArray();
 		}
