@@ -190,11 +190,8 @@ public class StorageController : ApiController
 				return FormatResponse(new ServiceNotAvaliableResponse(nameof(IStorageService)), nameof(GetHealthAsync));
 			}
 
-			// Create request (no parameters needed for health check)
-			var request = new StorageHealthRequest();
-			
-			// Query the service
-			var response = await storageService.GetHealthAsync(request).ConfigureAwait(false);
+			// Query the service (no parameters needed for health check)
+			var response = await storageService.GetHealthAsync(new StorageHealthRequest()).ConfigureAwait(false);
 			
 			// Return response
 			return FormatResponse(response, nameof(GetHealthAsync));
